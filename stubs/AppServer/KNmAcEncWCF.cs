@@ -21,7 +21,7 @@ namespace AppServer
         public static ServiceHost Abrir(int pPuerto)
         {
             ServiceHost lvHost = new ServiceHost(typeof(KNmAcEncWCF));
-            lvHost.AddServiceEndpoint(typeof(IKNmAcEncWCF), new NetTcpBinding(SecurityMode.None),
+            lvHost.AddServiceEndpoint(typeof(IKNmAcEncWCF), new NetTcpBinding(SecurityMode.Transport),
                 "net.tcp://localhost:" + pPuerto + "/IKNmAcEncWCF");
             lvHost.Open();
             return lvHost;

@@ -12,7 +12,7 @@ namespace KactusDiscovery
         // Canal de sesion con el servidor de aplicaciones: net.tcp://pHost:pPuerto/<contrato>
         public ServiceWrapper(string pHost, string pPuerto)
         {
-            ChannelFactory<T> lvFactory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
+            ChannelFactory<T> lvFactory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport),
                 new EndpointAddress(String.Format("net.tcp://{0}:{1}/{2}", pHost, pPuerto, typeof(T).Name)));
             g_channel = lvFactory.CreateChannel();
         }
