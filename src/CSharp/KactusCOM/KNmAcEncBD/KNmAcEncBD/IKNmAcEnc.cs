@@ -8,7 +8,7 @@ namespace KNmAcEncBD
     public interface IKNmAcEnc
     {
 
-        void Set_Appserver(string valueA, string valueB); 
+        void Set_Appserver(string pHost, string pPuerto); 
         int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();

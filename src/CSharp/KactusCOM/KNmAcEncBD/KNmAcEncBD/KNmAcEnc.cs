@@ -17,8 +17,8 @@ namespace KNmAcEncBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_Host;
+        private string g_Puerto;
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         #region "Contructors"
@@ -32,16 +32,16 @@ namespace KNmAcEncBD
 
         void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB); 
+            Set_Appserver(g_Host, g_Puerto); 
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pHost, string pPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = (IKNmAcEncWCF)new ServiceWrapper<IKNmAcEncWCF>(valueA, valueB).Channel;
+            g_Host = pHost;
+            g_Puerto = pPuerto;
+            com = (IKNmAcEncWCF)new ServiceWrapper<IKNmAcEncWCF>(pHost, pPuerto).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
