@@ -347,9 +347,9 @@ namespace KNmAcEncBD
 
             try
             {
-                Object[] lvData1;
-                int liRetorno = (int)com.Generic(lvData, out lvData1);
-                pDataOUT = lvData1;
+                Object[] lvDataOUT;
+                int liRetorno = (int)com.Generic(lvData, out lvDataOUT);
+                pDataOUT = lvDataOUT;
                 return liRetorno;
             }
             catch (FaultException ex)
@@ -548,9 +548,9 @@ namespace KNmAcEncBD
             try
             {
                 Object[] lvData = (object[])pDataIn;
-                Object[] lvData1;
-                int lvRetorno = com.Procesar(lvData, out lvData1, out pStError);
-                pDataOut = lvData1;
+                Object[] lvDataOut;
+                int lvRetorno = com.Procesar(lvData, out lvDataOut, out pStError);
+                pDataOut = lvDataOut;
                 return lvRetorno;
             }
             catch (FaultException ex)
@@ -580,9 +580,9 @@ namespace KNmAcEncBD
             try
             {
                 Object[] lvData = (object[])pDataIn;
-                Object[] lvData1;
-                int lvRetorno = com.Progreso(lvData, out lvData1, out pStError);
-                pDataOut = lvData1;
+                Object[] lvDataOut;
+                int lvRetorno = com.Progreso(lvData, out lvDataOut, out pStError);
+                pDataOut = lvDataOut;
                 return lvRetorno;
             }
             catch (FaultException ex)
@@ -593,18 +593,18 @@ namespace KNmAcEncBD
             {
                 InicializaServer();
                 Object[] lvData = (object[])pDataIn;
-                Object[] lvData1;
-                int lvRetorno = com.Progreso(lvData, out lvData1, out pStError);
-                pDataOut = lvData1;
+                Object[] lvDataOut;
+                int lvRetorno = com.Progreso(lvData, out lvDataOut, out pStError);
+                pDataOut = lvDataOut;
                 return lvRetorno;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
                 Object[] lvData = (object[])pDataIn;
-                Object[] lvData1;
-                int lvRetorno = com.Progreso(lvData, out lvData1, out pStError);
-                pDataOut = lvData1;
+                Object[] lvDataOut;
+                int lvRetorno = com.Progreso(lvData, out lvDataOut, out pStError);
+                pDataOut = lvDataOut;
                 return lvRetorno;
             }
             catch (Exception ex)
