@@ -41,7 +41,7 @@ namespace KNmAcEncBD
         {
             g_Host = pHost;
             g_Puerto = pPuerto;
-            com = (IKNmAcEncWCF)new ServiceWrapper<IKNmAcEncWCF>(pHost, pPuerto).Channel;
+            com = new ServiceWrapper<IKNmAcEncWCF>(pHost, pPuerto).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -348,7 +348,7 @@ namespace KNmAcEncBD
             try
             {
                 Object[] lvDataOUT;
-                int liRetorno = (int)com.Generic(lvData, out lvDataOUT);
+                int liRetorno = com.Generic(lvData, out lvDataOUT);
                 pDataOUT = lvDataOUT;
                 return liRetorno;
             }
@@ -373,9 +373,8 @@ namespace KNmAcEncBD
         public DateTime BuscarFechaServidor()
         {
             try
-            {                
-                DateTime lvRetorno = (DateTime)com.BuscarFechaServidor();
-                return lvRetorno;
+            {
+                return com.BuscarFechaServidor();
             }
             catch (FaultException ex)
             {
@@ -455,8 +454,7 @@ namespace KNmAcEncBD
                 object[] lvDataIN;
                 lvDataIN = (object[])pDataIN;
 
-                int lvRetorno = com.GenerarRMT(lvDataIN);
-                return lvRetorno;
+                return com.GenerarRMT(lvDataIN);
             }
             catch (FaultException ex)
             {
